@@ -27,12 +27,12 @@ namespace DWStorer
       try
       {
         conn = ServiceConnection.CreateWithWindowsAuthentication(new Uri(dwURL), dwUser, dwPassword);
-        cabinet = conn.Organizations[0].GetFileCabinetsFromFilecabinetsRelation().FileCabinet.Where(f => f.Name == "1 - Client Data").First();
+        cabinet = conn.Organizations[0].GetFileCabinetsFromFilecabinetsRelation().FileCabinet.Where(f => f.Name == dwCabinet).First();
         return true;
       }
       catch(Exception ex)
       {
-        Console.WriteLine("Could not connect to Docuware API: " + ex, ioLib.Logger.ERROR);
+        ioLib.Logger.writeAndPrintLine("Could not connect to Docuware API: " + ex, ioLib.Logger.ERROR);
         return false;
       }
     }
