@@ -94,6 +94,7 @@ namespace DWStorer.Tests
 
       (code, output) = Run("-iCASE_ID:1", "-fmissing.txt");
       Assert.Equal(1, code);
+      Assert.Contains("error", output);
       Assert.Contains("FileNotFoundException", output);
 
       (code, output) = Run("-x", "-iCASE_ID:1", "-fa.txt");
