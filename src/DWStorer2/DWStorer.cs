@@ -47,7 +47,7 @@ namespace DWStorer
     {
       if(!connect())
       {
-        return;
+        throw new InvalidOperationException("Could not connect to Docuware API");
       }
       DocuWare.Platform.ServerClient.Document document = new DocuWare.Platform.ServerClient.Document();  
       FileInfo[] fileInfo = new FileInfo[files.Count];
@@ -80,7 +80,7 @@ namespace DWStorer
     {
       if (!connect())
       {
-        return;
+        throw new InvalidOperationException("Could not connect to Docuware API");
       }
       FileInfo fileInfo = new FileInfo(filename);
       DocuWare.Platform.ServerClient.Document document = new DocuWare.Platform.ServerClient.Document();

@@ -23,7 +23,7 @@ namespace DWStorer
 
       }
 
-      DWStorer dw = new DWStorer("exampledomain\\docuware", "<DOCUWARE_PASSWORD>", "1 - Client Data", "http://dms.example/docuware/platform");
+      DWStorer dw = new DWStorer(Environment.GetEnvironmentVariable("DOCUWARE_USER") ?? "exampledomain\\docuware", Environment.GetEnvironmentVariable("DOCUWARE_PASSWORD"), "1 - Client Data", "http://dms.example/docuware/platform");
 
       if (args.Length == 0 || args[0] == "-h" || args[0] == "-?" || args[0] == "--help")
       {

@@ -34,6 +34,9 @@ namespace DWStorer.Tests
       foreach (string line in new[] { "CASE_ID=243441", "LAST_NAME=Smith", "CATEGORY=Medical", "DOCUMENT_TYPE=Report",
         "PROVIDER=Clinic", "STATUS=NEW", "STOREDBY=DWStorer", "DOCUMENTDATE=" })
         Assert.Contains(line, index);
+
+      Assert.Throws<InvalidOperationException>(() => new global::DWStorer.DWStorer("user", "password", "3 - Missing", "http://localhost/docuware/platform")
+        .EasyUploadToFileCabinet("243441", "Smith", "Medical", "Report", "Clinic", file));
     }
 
     [Fact]

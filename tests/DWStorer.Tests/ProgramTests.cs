@@ -109,6 +109,8 @@ namespace DWStorer.Tests
       Directory.Delete(cabinet);
       Directory.CreateDirectory(Path.Combine(work, "platform", "Example", "2 - Cases"));
       var (code, output) = Run("-iCASE_ID:1", "-fa.txt");
+      Assert.Equal(1, code);
+      Assert.DoesNotContain("success", output);
       Assert.Contains("Could not connect to Docuware API", output);
       Assert.Contains("[ERROR]:    Could not connect to Docuware API", File.ReadAllText(Path.Combine(work, "application.log")));
     }
